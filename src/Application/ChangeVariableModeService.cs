@@ -31,13 +31,13 @@ internal sealed class ChangeVariableModeService {
 		// functions but still gets the name change.
 		switch (command.Mode) {
 			case VariableMode.Read:
-				variable.ReadFunction = Rs485ReadFunction.ReadHoldingRegisters;
-				variable.WriteFunction = Rs485WriteFunction.Disabled;
+				variable.ReadFunction = Rs485ReadFunction.Rs485rf_0x03;
+				variable.WriteFunction = Rs485WriteFunction.Rs485wfNone;
 
 				break;
 			case VariableMode.Write:
 				variable.WriteFunction = Rs485WriteFunction.PresetSingleRegister;
-				variable.ReadFunction = Rs485ReadFunction.Disabled;
+				variable.ReadFunction = Rs485ReadFunction.Rs485rf_0x00;
 
 				break;
 		}

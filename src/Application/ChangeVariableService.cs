@@ -17,12 +17,12 @@ internal sealed class ChangeVariableService {
 	}
 
 	/// <summary>
-	/// The picker is limited to Bit variables, and the current choice is passed in as the initial
+	/// The picker is limited to bool variables, and the current choice is passed in as the initial
 	/// selection.
 	/// </summary>
 	public Result ChangeStartDataTransmissionVariable() {
 		IVariableDescriptor? currentVariableDescriptor = _device.StartDataTransmissionVariable;
-		IVariableDescriptor? variableDescriptor = _moduleInterfaceHost.SelectVariableDescriptor(new[] { VariableType.Bit }, currentVariableDescriptor);
+		IVariableDescriptor? variableDescriptor = _moduleInterfaceHost.SelectVariableDescriptor(new[] { VariableType.VT_BOOL }, currentVariableDescriptor);
 		// The event is raised even when the selection is cancelled, so listeners refresh either
 		// way.
 		DomainEvents.Raise(new DeviceVariablesChangedByOutsideEvent());

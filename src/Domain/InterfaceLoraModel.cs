@@ -302,7 +302,7 @@ namespace Jalmenex.InterfaceLora.Domain
 			// Each value is written into NetworkParameters only when its parameter exists and
 			// parses; otherwise the old value stays and an error line is collected, so a partial
 			// read leaves a mix of old and new values.
-			Update("con.t", Resources.TryCountDescription, value => NetworkParameters.ActivationType = (ActivationType) value);
+			Update("con.t", Resources.ActivationType, value => NetworkParameters.ActivationType = (ActivationType) value);
 			CompositeUpdate("adr.d", Resources.DevAddrDescription, value => NetworkParameters.DeviceAddress = value);
 			CompositeUpdate("key.s", Resources.AppSKeyDescription, value => NetworkParameters.ApplicationSessionKey = value);
 			CompositeUpdate("key.w", Resources.NwkSKeyDescription, value => NetworkParameters.NetworkSessionKey = value);

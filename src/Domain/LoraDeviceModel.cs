@@ -2,7 +2,6 @@ using DomainTemplates;
 using Jalmenex.ExternalInterfaces;
 using Jalmenex.ExternalInterfaces.Interfaces;
 using Jalmenex.General.Interfaces;
-using Jalmenex.InterfaceLora.Domain.Commands;
 using Jalmenex.InterfaceLora.Domain.Snapshots;
 using Jalmenex.InterfaceLora.Properties;
 using Jalmenex.ProgrammableRelay;

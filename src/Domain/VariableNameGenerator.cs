@@ -73,7 +73,7 @@ internal sealed class VariableNameGenerator {
 											 .Select(item => item.Skip(variableName.Length)
 																  .TakeWhile(char.IsDigit)
 																  .ToArray())
-											 .Select(item => int.TryParse(item, out int result) ? result : default)
+											 .Select(item => int.TryParse(new string(item), out int result) ? result : default)
 											 .ToHashSet();
 
 		// Returns the smallest positive index not in use, so gaps left by deleted variables are

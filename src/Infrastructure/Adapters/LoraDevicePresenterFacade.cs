@@ -53,11 +53,10 @@ public sealed class LoraDevicePresenterFacade : IModbusDevicePresenterFacade
 
     public void HandleReadFunctionChanged(Guid variableId, Rs485ReadFunction readFunction)
     {
-        // Choosing ReadCoil selects the coil mode; every other read function selects the
-        // holding-register mode.
-        var variableMode = readFunction == Rs485ReadFunction.ReadCoil
-            ? VariableMode.Write0FunctionOr1Coil
-            : VariableMode.Read4FunctionOr3HoldingRegister;
+        // No read function (0x00) makes a write variable; any other read function a read variable.
+        var variableMode = readFunction == Rs485ReadFunction.Rs485rf_0x00
+            ? VariableMode.Write
+            : VariableMode.Read;
 
         var command = new ChangeVariableModeCommand(variableId, variableMode);
         _changeVariableModeService.Change(command);
@@ -65,11 +64,10 @@ public sealed class LoraDevicePresenterFacade : IModbusDevicePresenterFacade
 
     public void HandleWriteFunctionChanged(Guid variableId, Rs485WriteFunction writeFunction)
     {
-        // Here the mapping is the other way: only Write10Function selects the holding-register
-        // mode, every other write function the coil mode.
-        var variableMode = writeFunction == Rs485WriteFunction.Write10Function
-            ? VariableMode.Read4FunctionOr3HoldingRegister
-            : VariableMode.Write0FunctionOr1Coil;
+        // No write function makes a read variable; any other write function a write variable.
+        var variableMode = writeFunction == Rs485WriteFunction.Rs485wfNone
+            ? VariableMode.Read
+            : VariableMode.Write;
 
         var command = new ChangeVariableModeCommand(variableId, variableMode);
         _changeVariableModeService.Change(command);

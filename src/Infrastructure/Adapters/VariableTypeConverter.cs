@@ -6,13 +6,13 @@ namespace Jalmenex.InterfaceLora.Infrastructure.Adapters;
 internal static class VariableTypeConverter
 {
     /// <summary>
-    /// Int32 and UInt32 share one display string; any type outside the three listed throws.
+    /// INT and SHORT share one display string; any type outside the three listed throws.
     /// </summary>
     public static string GetDisplayedType(VariableType variableType) => variableType switch
     {
-        VariableType.Bool => Resources.String3,
-        VariableType.Int32 or VariableType.UInt32 => Resources.String4,
-        VariableType.Float32 => Resources.String5,
+        VariableType.VT_BOOL => Resources.String3,
+        VariableType.VT_INT or VariableType.VT_SHORT => Resources.String4,
+        VariableType.VT_FLOAT => Resources.String5,
         _ => throw new ArgumentOutOfRangeException(nameof(variableType), variableType, null)
     };
 }

@@ -110,9 +110,9 @@ internal sealed class VariablePresenter : ObservableObject
 
         _variableTypeValues =
         [
-            ProgrammableRelay.VariableType.Byte,
-            ProgrammableRelay.VariableType.Word,
-            ProgrammableRelay.VariableType.Dword
+            ProgrammableRelay.VariableType.VT_BOOL,
+            ProgrammableRelay.VariableType.VT_INT,
+            ProgrammableRelay.VariableType.VT_FLOAT
         ];
     }
 
@@ -349,14 +349,14 @@ internal sealed class VariablePresenter : ObservableObject
     }
 
     /// <summary>
-    /// Byte has a single register, so the count choice appears only for Word and Dword.
+    /// Bool has a single register, so the count choice appears only for INT and FLOAT.
     /// </summary>
     public bool IsRegisterCountVisible
     {
         get
         {
             VariableType? type = SelectedVariableModel?.Type;
-            return type is VariableType.Word or VariableType.Dword;
+            return type is VariableType.VT_INT or VariableType.VT_FLOAT;
         }
     }
 

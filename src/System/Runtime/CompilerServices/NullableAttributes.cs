@@ -2,6 +2,7 @@ namespace System.Runtime.CompilerServices
 {
     using global::System;
     using global::System.Collections.Generic;
+    using global::Microsoft.CodeAnalysis;
 
     [AttributeUsage(
         AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field |

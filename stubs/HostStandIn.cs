@@ -176,7 +176,7 @@ public sealed class ParameterFactoryStandIn : IDeviceParameterFactory {
 	public List<ParameterStandIn> Created { get; } = new();
 
 	public IParameter Create(string name, Type type, int index, string description, bool isReadOnly) {
-		var parameter = new ParameterStandIn(name, type, index, description);
+		var parameter = new ParameterStandIn(name, index);
 		Created.Add(parameter);
 		return parameter;
 	}
@@ -184,20 +184,14 @@ public sealed class ParameterFactoryStandIn : IDeviceParameterFactory {
 
 /// <summary>A parameter written to or read from the relay.</summary>
 public sealed class ParameterStandIn : IParameter {
-	public ParameterStandIn(string name, Type type, int index, string description) {
+	public ParameterStandIn(string name, int index) {
 		Name = name;
-		Type = type;
 		Index = index;
-		Description = description;
 	}
 
 	public string Name { get; }
 
-	public Type Type { get; }
-
 	public int Index { get; }
-
-	public string Description { get; }
 
 	public string Value { get; set; } = string.Empty;
 

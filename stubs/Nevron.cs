@@ -14,13 +14,10 @@ public class NTreeNode : IDisposable {
 
 	public bool IsExpanded { get; private set; }
 
-	public bool IsDisposed { get; private set; }
-
 	public void Expand() {
 		IsExpanded = true;
 	}
 
 	public void Dispose() {
-		IsDisposed = true;
 	}
 }

@@ -75,13 +75,7 @@ namespace Jalmenex.ProgrammableRelay {
 	/// <summary>A reference to a variable, kept by the variable's descriptor.</summary>
 	public abstract class BaseReferenceToVariableDescriptor {
 		protected BaseReferenceToVariableDescriptor(ReferenceToDocumentType documentType, ReferenceAction action) {
-			DocumentType = documentType;
-			Action = action;
 		}
-
-		public ReferenceToDocumentType DocumentType { get; }
-
-		public ReferenceAction Action { get; }
 
 		public abstract void ClearReference();
 

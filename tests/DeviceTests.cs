@@ -31,6 +31,13 @@ public class DeviceTests {
 		Assert.Equal("Start", user.StartDataTransmissionVariableName);
 		Assert.Same(start, device.StartDataTransmissionVariable);
 		Assert.True(Assert.Single(start.GetReferences()).EqualsTarget(device));
+
+		var raised = new List<string>();
+		user.PollingTime.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+		device.PollingTime = 500;
+		user.UpdateByModel();
+		Assert.Equal("500", user.PollingTime.Value);
+		Assert.Contains(nameof(user.PollingTime.Value), raised);
 	}
 
 	[Fact]

@@ -81,6 +81,7 @@ public class InterfaceModelTests {
 		Assert.Equal("1", values["slt"].Value);
 		Assert.Equal(1, values["Prot"].Index);
 		Assert.Equal("1", values["reg.a"].Value);
+		Assert.Equal("115200", values["bPS"].Value);
 		Assert.Equal(new[] { "d.Adr[16]=5", "adr.b[-1]=300", "d.rPt[16]=2", "d.Prd[16]=100", "d.ti[16]=100" }, deviceParameters);
 	}
 

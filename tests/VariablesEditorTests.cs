@@ -144,6 +144,7 @@ public class VariablesEditorTests {
 		Assert.Equal((Rs485ReadFunction.Rs485rf_0x00, Rs485WriteFunction.PresetSingleRegister), (variable.ReadFunction, variable.WriteFunction));
 		Assert.Equal(("Pump_W", "110", RelayResources.String4, "flow"), (row.Name, row.Register, row.Type, row.Comment));
 		Assert.Equal(1, editor.ReadFunctionIndex);
+		Assert.Equal("Pump_W", editor.Name.Value);
 		Assert.True(editor.IsRegisterCountVisible);
 
 		editor.ReadFunctionIndex = 0;

@@ -196,7 +196,7 @@ namespace Jalmenex.InterfaceLora.Domain
 
 			// The serial settings below are fixed values written on every export and are never
 			// read back by UpdateByParameters.
-			var baudRateParam = CreateParameterUint(11520u, "bPS", string.Empty, ifIndex);
+			var baudRateParam = CreateParameterUint(115200u, "bPS", string.Empty, ifIndex);
 			yield return baudRateParam;
 
 			var stopBitsParam = CreateParameter(1, "Sbit", string.Empty, ifIndex);

@@ -280,8 +280,8 @@ internal sealed class VariablePresenter : ObservableObject
             if (result.IsSuccess)
             {
                 // The mode service can rename the variable, so the returned name is copied to the
-                // row.
-                _selectedVariable.Name = result.Value;
+                // name editor, which passes it on to the row.
+                Name.Value = result.Value;
                 OnPropertyChanged(nameof(Name));
             }
 
@@ -311,7 +311,7 @@ internal sealed class VariablePresenter : ObservableObject
             var result = _changeVariableModeService.Change(command);
             if (result.IsSuccess)
             {
-                _selectedVariable.Name = result.Value;
+                Name.Value = result.Value;
                 OnPropertyChanged(nameof(Name));
             }
 

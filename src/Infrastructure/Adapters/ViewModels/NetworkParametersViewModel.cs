@@ -159,7 +159,8 @@ internal sealed class NetworkParametersViewModel : ObservableObject, INodeContai
         OnPropertyChanged(nameof(IsAdaptiveModeEnabled));
         OnPropertyChanged(nameof(ShouldNotifyOnPowerFail));
         Timeout.Value = _interfaceModel.NetworkParameters.Timeout.ToString();
-        // nameof(Timeout.Value) is just "Value", raised on this view model, not on Timeout itself.
+        // nameof(Timeout.Value) is just "Value", raised on this view model; each field raises its
+        // own Value change when assigned.
         OnPropertyChanged(nameof(Timeout.Value));
         DeviceAddress.Value = _interfaceModel.NetworkParameters.DeviceAddress;
         OnPropertyChanged(nameof(DeviceAddress.Value));

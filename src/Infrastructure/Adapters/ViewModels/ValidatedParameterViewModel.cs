@@ -52,6 +52,7 @@ internal class ValidatedParameterViewModel : ObservableObject
             }
 
             OnPropertyChanged(nameof(IsWarningVisible));
+            OnPropertyChanged(nameof(Value));
         }
     }
 

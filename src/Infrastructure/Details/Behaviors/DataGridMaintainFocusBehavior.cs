@@ -30,8 +30,11 @@ public class DataGridMaintainFocusBehavior : Behavior<DataGrid>
     private void OnPreviewMouseRightButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
         // A right click may change selection; that one change must not steal focus from the
-        // context menu.
+        // context menu. A click that changes nothing must not skip a later change, so the flag is
+        // also cleared once the click has been handled.
         _isRightClickInProgress = true;
+        AssociatedObject.Dispatcher.BeginInvoke(new Action(() => _isRightClickInProgress = false),
+            System.Windows.Threading.DispatcherPriority.Input);
     }
 
     private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)

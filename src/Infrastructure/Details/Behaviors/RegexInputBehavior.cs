@@ -46,7 +46,7 @@ internal sealed class RegexInputBehavior : Behavior<TextBox>
     {
         // Input is rejected when it matches the pattern, which describes invalid characters rather
         // than valid ones.
-        e.Handled = InvalidRegex.IsMatch(e.Text);
+        e.Handled = InvalidRegex?.IsMatch(e.Text) == true;
     }
     
     private void OnPaste(object sender, System.Windows.DataObjectPastingEventArgs e)
@@ -57,7 +57,7 @@ internal sealed class RegexInputBehavior : Behavior<TextBox>
 
         var text = e.DataObject.GetData(System.Windows.DataFormats.Text) as string;
         // A single invalid character anywhere in the pasted text cancels the whole paste.
-        if (text is not null && InvalidRegex.IsMatch(text))
+        if (text is not null && InvalidRegex?.IsMatch(text) == true)
             e.CancelCommand();
     }
 }

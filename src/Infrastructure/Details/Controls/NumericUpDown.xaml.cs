@@ -18,7 +18,8 @@ public partial class NumericUpDown : UserControl
     #region Dependency Properties;
 
     /// <summary>
-    /// Value binds two-way by default and is clamped by ChangeValue on every set.
+    /// Value binds two-way by default and is clamped by ChangeValue on every set and whenever
+    /// Minimum or Maximum changes.
     /// </summary>
     public static readonly DependencyProperty ValueProperty =
         DependencyProperty.Register(
@@ -40,7 +41,7 @@ public partial class NumericUpDown : UserControl
             name: nameof(Minimum),
             propertyType: typeof(double),
             ownerType: typeof(NumericUpDown),
-            typeMetadata: new PropertyMetadata(0.0));
+            typeMetadata: new PropertyMetadata(0.0, OnRangeChanged));
 
     public double Minimum
     {
@@ -53,7 +54,7 @@ public partial class NumericUpDown : UserControl
             name: nameof(Maximum),
             propertyType: typeof(double),
             ownerType: typeof(NumericUpDown),
-            typeMetadata: new PropertyMetadata(100.0));
+            typeMetadata: new PropertyMetadata(100.0, OnRangeChanged));
 
     public double Maximum
     {
@@ -115,6 +116,11 @@ public partial class NumericUpDown : UserControl
             value = numericUpDown.Maximum;
 
         return value;
+    }
+
+    private static void OnRangeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+        d.CoerceValue(ValueProperty);
     }
 
     #endregion

@@ -187,32 +187,31 @@ namespace Jalmenex.InterfaceLora.Domain
 			yield return notifyOnPowerFailParam;
 			
 			// Exported with no description; it is not read back either.
-			var indexParam = CreateParameter((byte) SlotNumber, "slt", string.Empty);
-			yield return indexParam;
+			var slotNumberParam = CreateParameter((byte) SlotNumber, "slt", string.Empty);
+			yield return slotNumberParam;
 
-			var ifIndex = SlotNumber;
-			var protocolParam = CreateParameter(1, "Prot", string.Empty, ifIndex);
-			yield return protocolParam;
+			var interfaceModeParam = CreateParameter(1, "Prot", string.Empty, SlotNumber);
+			yield return interfaceModeParam;
 
 			// The serial settings below are fixed values written on every export and are never
 			// read back by UpdateByParameters.
-			var baudRateParam = CreateParameterUint(115200u, "bPS", string.Empty, ifIndex);
+			var baudRateParam = CreateParameterUint(115200u, "bPS", string.Empty, SlotNumber);
 			yield return baudRateParam;
 
-			var stopBitsParam = CreateParameter(1, "Sbit", string.Empty, ifIndex);
+			var stopBitsParam = CreateParameter(1, "Sbit", string.Empty, SlotNumber);
 			yield return stopBitsParam;
 
-			var parityParam = CreateParameter(0, "PrtY", string.Empty, ifIndex);
+			var parityParam = CreateParameter(0, "PrtY", string.Empty, SlotNumber);
 			yield return parityParam;
 
-			var lengthParam = CreateParameter(8, "LEn", string.Empty, ifIndex);
-			yield return lengthParam;
+			var dataBitsParam = CreateParameter(8, "LEn", string.Empty, SlotNumber);
+			yield return dataBitsParam;
 
-			var runEndDelayParam = CreateParameterUShort(10, "rSdL", string.Empty, ifIndex);
-			yield return runEndDelayParam;
+			var requestIntervalParam = CreateParameterUShort(10, "rSdL", string.Empty, SlotNumber);
+			yield return requestIntervalParam;
 
-			var answerDelayParam = CreateParameter(0, "P.tYP", string.Empty, ifIndex);
-			yield return answerDelayParam;
+			var protocolParam = CreateParameter(0, "P.tYP", string.Empty, SlotNumber);
+			yield return protocolParam;
 
 
 			// Index -1 marks a parameter that belongs to no interface slot; the serial settings

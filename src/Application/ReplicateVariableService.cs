@@ -97,7 +97,7 @@ namespace Jalmenex.InterfaceLora.Application
 				return Result<IReadOnlyList<VariableData>>.Failure();
 			}
 
-			IVariableCollectionController vcc = this._moduleInterfaceHost.GetVariableCollectionController();
+			IVariableCollectionController variableCollectionController = this._moduleInterfaceHost.GetVariableCollectionController();
 
 			// This is a lazy sequence, so each clone is built only when the loop below reaches it;
 			// the index lines up the names and the addresses.
@@ -115,7 +115,7 @@ namespace Jalmenex.InterfaceLora.Application
 			{
 				// Each clone is registered through the host's collection controller rather than
 				// added to the device model directly.
-				vcc.AddVariableDescriptorFromModel(this._deviceModel, variable);
+				variableCollectionController.AddVariableDescriptorFromModel(this._deviceModel, variable);
 				
 				var variableData = new VariableData(
 					variable.VariableId,

@@ -72,10 +72,10 @@ namespace Jalmenex.InterfaceLora.Infrastructure.Details
             manager.AddDeviceInfo(deviceModel);
 
             var deviceTreeNode = deviceModel.CreateNodeContainer(_host).GetTreeNode();
-            var ifcTreeNode = container.GetTreeNode();
-            ifcTreeNode.Nodes.Add(deviceTreeNode);
+            var interfaceTreeNode = container.GetTreeNode();
+            interfaceTreeNode.Nodes.Add(deviceTreeNode);
 
-            ifcTreeNode.Expand();
+            interfaceTreeNode.Expand();
 
             // Marked modified because the device model is built here.
             model.IsModified = true;

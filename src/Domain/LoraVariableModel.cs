@@ -274,7 +274,7 @@ namespace Jalmenex.InterfaceLora.Domain
             };
 
             clone.SetRegisterCount(_registerCount);
-            return clone!;
+            return clone;
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace Jalmenex.InterfaceLora.Infrastructure.Details
             // Validators per field: the first is 32 hex digits and must also lie in
             // 1..uint.MaxValue, so an all-zero value fails; the next allows 0..65535; the last two
             // need 64 and 128 hex digits.
-            _mainViewPresenter = new NetworkParametersViewModel(interfaceModel, new CompositeValidator<string>(new HexValueValidator(32), new HexValueRangeValidator(1u, uint.MaxValue)), new UshortValueValidator(0, 65535), new HexValueValidator(64), new HexValueValidator(128));
+            _mainViewPresenter = new NetworkParametersViewModel(interfaceModel, new CompositeValidator<string>(new HexValueValidator(32), new HexValueRangeValidator(1u, uint.MaxValue)), new UshortValueValidator(0, ushort.MaxValue), new HexValueValidator(64), new HexValueValidator(128));
             var networkSettingsView = new NetworkParametersView()
             {
                 DataContext = _mainViewPresenter

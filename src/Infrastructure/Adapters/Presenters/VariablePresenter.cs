@@ -68,14 +68,14 @@ internal sealed class VariablePresenter : ObservableObject
             $"{Properties.Resources.Register}{Colon}",
             _registerAddressValidator,
             UpdateRegisterAddressValue,
-            new Regex($"[^0-9]+"));
+            new Regex("[^0-9]+"));
 
         Name = new ValidatedParameterViewModel(
             string.Empty,
             $"{Properties.Resources.Name}{Colon}",
             new StringValueValidator(),
             UpdateNameValue,
-            new Regex($".*"));
+            new Regex(".*"));
         // CanChangeSelectedRow depends on the name warning, so its change is relayed to the view.
         Name.PropertyChanged += OnNamePropertyChanged;
 

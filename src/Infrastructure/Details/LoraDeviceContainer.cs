@@ -36,48 +36,46 @@ namespace Jalmenex.InterfaceLora.Infrastructure.Details
 
         public LoraDeviceContainer(LoraDeviceModel deviceModel, UserParametersViewModel userParametersViewModel, VariablesEditorPresenter variableEditorPresenter)
         {
+            _root = new TreeNodeEx(this, new NCommand[0]);
+            _deviceModel = deviceModel;
+            _topViewPresenter = userParametersViewModel;
+            _mainViewPresenter = variableEditorPresenter;
+
+            UpdateTreeNodeText();
+
+            var topView = new UserParametersView()
             {
-                _root = new TreeNodeEx(this, new NCommand[0]);
-                _deviceModel = deviceModel;
-                _topViewPresenter = userParametersViewModel;
-                _mainViewPresenter = variableEditorPresenter;
+                DataContext = _topViewPresenter
+            };
 
-                UpdateTreeNodeText();
+            _topView = new ElementHost()
+            {
+                Dock = DockStyle.Fill,
+            };
 
-                var topView = new UserParametersView()
-                {
-                    DataContext = _topViewPresenter
-                };
+            // Attached at background priority, as in the main view, so the host is empty until
+            // the dispatcher runs it.
+            topView.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Func<int>(() => _topView.HostContainer.Children.Add(topView)));
 
-                _topView = new ElementHost()
-                {
-                    Dock = DockStyle.Fill,
-                };
+            // The height is 120 device-independent units scaled to the DPI: at 150% it is 180
+            // pixels.
+            _topView.Height = (int)(120.0 * VisualTreeHelper.GetDpi(topView).DpiScaleY);
 
-                // Attached at background priority, as in the main view, so the host is empty until
-                // the dispatcher runs it.
-                topView.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Func<int>(() => _topView.HostContainer.Children.Add(topView)));
+            var variablesEditorView = new VariablesEditorView()
+            {
+                DataContext = variableEditorPresenter
+            };
 
-                // The height is 120 device-independent units scaled to the DPI: at 150% it is 180
-                // pixels.
-                _topView.Height = (int)(120.0 * VisualTreeHelper.GetDpi(topView).DpiScaleY);
+            _mainView = new ElementHost()
+            {
+                Dock = DockStyle.Fill
+            };
 
-                var variablesEditorView = new VariablesEditorView()
-                {
-                    DataContext = variableEditorPresenter
-                };
+            variablesEditorView.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Func<int>(() => _mainView.HostContainer.Children.Add(variablesEditorView)));
 
-                _mainView = new ElementHost()
-                {
-                    Dock = DockStyle.Fill
-                };
-
-                variablesEditorView.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Func<int>(() => _mainView.HostContainer.Children.Add(variablesEditorView)));
-
-                // Keeps the editor in step when device variables change elsewhere; the
-                // registration is kept so that Dispose can end it.
-                _eventHandler = DomainEvents.RegisterHandler<DeviceVariablesChangedByOutsideEvent>(_ => variableEditorPresenter.SynchronizeWithDeviceModel());
-            }
+            // Keeps the editor in step when device variables change elsewhere; the
+            // registration is kept so that Dispose can end it.
+            _eventHandler = DomainEvents.RegisterHandler<DeviceVariablesChangedByOutsideEvent>(_ => variableEditorPresenter.SynchronizeWithDeviceModel());
         }
 
         public Control TopControl => _topView;

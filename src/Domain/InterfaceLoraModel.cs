@@ -140,77 +140,77 @@ namespace Jalmenex.InterfaceLora.Domain
 			_cachedCompositeParameters.Clear();
 
 			var activationTypeParam = CreateParameter((byte) NetworkParameters.ActivationType,
-				"con.t", Resources.ActivationType);
+				InterfaceParameterName.ActivationType, Resources.ActivationType);
 			yield return activationTypeParam;
-			foreach (var param in CreateCompositeParameters(NetworkParameters.DeviceAddress, "adr.d", Resources.DevAddrDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.DeviceAddress, InterfaceParameterName.DevAddress, Resources.DevAddrDescription))
 			{
 				yield return param;
 			}
-			foreach (var param in CreateCompositeParameters(NetworkParameters.ApplicationSessionKey, "key.s",Resources.AppSKeyDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.ApplicationSessionKey, InterfaceParameterName.AppSessionKey,Resources.AppSKeyDescription))
 			{
 				yield return param;
 			}
-			foreach (var param in CreateCompositeParameters(NetworkParameters.NetworkSessionKey, "key.w",Resources.NwkSKeyDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.NetworkSessionKey, InterfaceParameterName.NetworkSessionKey,Resources.NwkSKeyDescription))
 			{
 				yield return param;
 			}
-			foreach (var param in CreateCompositeParameters(NetworkParameters.ApplicationId, "uid.a", Resources.AppEUIDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.ApplicationId, InterfaceParameterName.ApplicationIdentifier, Resources.AppEUIDescription))
 			{
 				yield return param;
 			}
-			foreach (var param in CreateCompositeParameters(NetworkParameters.EncryptingKey, "key.a", Resources.AppKeyDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.EncryptingKey, InterfaceParameterName.AppKey, Resources.AppKeyDescription))
 			{
 				yield return param;
 			}
-			foreach (var param in CreateCompositeParameters(NetworkParameters.DeviceId, "eui.d", Resources.DevEUIDescription))
+			foreach (var param in CreateCompositeParameters(NetworkParameters.DeviceId, InterfaceParameterName.DeviceIdentifier, Resources.DevEUIDescription))
 			{
 				yield return param;
 			}
-			var adaptiveModeParam = CreateParameter((byte) (NetworkParameters.AdaptiveMode ? 1 : 0), "reg.a", Resources.AdaptiveMode);
+			var adaptiveModeParam = CreateParameter((byte) (NetworkParameters.AdaptiveMode ? 1 : 0), InterfaceParameterName.AdaptiveDataRate, Resources.AdaptiveMode);
 			yield return adaptiveModeParam;
 
-			var regionParam = CreateParameter((byte) NetworkParameters.Region, "Rgn", Resources.Region);
+			var regionParam = CreateParameter((byte) NetworkParameters.Region, InterfaceParameterName.Region, Resources.Region);
 			yield return regionParam;
 			
-			var dataRateParam = CreateParameter((byte) NetworkParameters.DataRate, "drt", Resources.DataRate);
+			var dataRateParam = CreateParameter((byte) NetworkParameters.DataRate, InterfaceParameterName.DataRate, Resources.DataRate);
 			yield return dataRateParam;
 			
-			var timeoutParam = CreateParameterUShort(NetworkParameters.Timeout, "t.wr", Resources.TimeoutDescription);
+			var timeoutParam = CreateParameterUShort(NetworkParameters.Timeout, InterfaceParameterName.TimeOut, Resources.TimeoutDescription);
 			yield return timeoutParam;
 
 			// The cast keeps only the low byte, so a buffer size above 255 wraps, e.g. 300 becomes
 			// 44.
-			var bufferMaxSizeParam = CreateParameter((byte) _bufferMaxSize, "cnt.W",Resources.BufferMaxSize);
+			var bufferMaxSizeParam = CreateParameter((byte) _bufferMaxSize, InterfaceParameterName.BufferSize,Resources.BufferMaxSize);
 			yield return bufferMaxSizeParam;
 			
-			var notifyOnPowerFailParam = CreateParameter((byte) (NetworkParameters.NotifyOnPowerFail ? 1 : 0), "Pwr", Resources.NotifyOnPowerFail);
+			var notifyOnPowerFailParam = CreateParameter((byte) (NetworkParameters.NotifyOnPowerFail ? 1 : 0), InterfaceParameterName.PowerFail, Resources.NotifyOnPowerFail);
 			yield return notifyOnPowerFailParam;
 			
 			// Exported with no description; it is not read back either.
-			var slotNumberParam = CreateParameter((byte) SlotNumber, "slt", string.Empty);
+			var slotNumberParam = CreateParameter((byte) SlotNumber, InterfaceParameterName.SlotNumber, string.Empty);
 			yield return slotNumberParam;
 
-			var interfaceModeParam = CreateParameter(1, "Prot", string.Empty, SlotNumber);
+			var interfaceModeParam = CreateParameter(1, InterfaceParameterName.InterfaceMode, string.Empty, SlotNumber);
 			yield return interfaceModeParam;
 
 			// The serial settings below are fixed values written on every export and are never
 			// read back by UpdateByParameters.
-			var baudRateParam = CreateParameterUint(115200u, "bPS", string.Empty, SlotNumber);
+			var baudRateParam = CreateParameterUint(115200u, InterfaceParameterName.Speed, string.Empty, SlotNumber);
 			yield return baudRateParam;
 
-			var stopBitsParam = CreateParameter(1, "Sbit", string.Empty, SlotNumber);
+			var stopBitsParam = CreateParameter(1, InterfaceParameterName.StopBit, string.Empty, SlotNumber);
 			yield return stopBitsParam;
 
-			var parityParam = CreateParameter(0, "PrtY", string.Empty, SlotNumber);
+			var parityParam = CreateParameter(0, InterfaceParameterName.Parity, string.Empty, SlotNumber);
 			yield return parityParam;
 
-			var dataBitsParam = CreateParameter(8, "LEn", string.Empty, SlotNumber);
+			var dataBitsParam = CreateParameter(8, InterfaceParameterName.DataBits, string.Empty, SlotNumber);
 			yield return dataBitsParam;
 
-			var requestIntervalParam = CreateParameterUShort(10, "rSdL", string.Empty, SlotNumber);
+			var requestIntervalParam = CreateParameterUShort(10, InterfaceParameterName.RequestInterval, string.Empty, SlotNumber);
 			yield return requestIntervalParam;
 
-			var protocolParam = CreateParameter(0, "P.tYP", string.Empty, SlotNumber);
+			var protocolParam = CreateParameter(0, InterfaceParameterName.Protocol, string.Empty, SlotNumber);
 			yield return protocolParam;
 
 
@@ -301,22 +301,22 @@ namespace Jalmenex.InterfaceLora.Domain
 			// Each value is written into NetworkParameters only when its parameter exists and
 			// parses; otherwise the old value stays and an error line is collected, so a partial
 			// read leaves a mix of old and new values.
-			Update("con.t", Resources.ActivationType, value => NetworkParameters.ActivationType = (ActivationType) value);
-			CompositeUpdate("adr.d", Resources.DevAddrDescription, value => NetworkParameters.DeviceAddress = value);
-			CompositeUpdate("key.s", Resources.AppSKeyDescription, value => NetworkParameters.ApplicationSessionKey = value);
-			CompositeUpdate("key.w", Resources.NwkSKeyDescription, value => NetworkParameters.NetworkSessionKey = value);
-			CompositeUpdate("uid.a", Resources.AppEUIDescription, value => NetworkParameters.ApplicationId = value);
-			CompositeUpdate("key.a", Resources.AppKeyDescription, value => NetworkParameters.EncryptingKey = value);
-			CompositeUpdate("eui.d", Resources.DevEUIDescription, value => NetworkParameters.DeviceId = value);
+			Update(InterfaceParameterName.ActivationType, Resources.ActivationType, value => NetworkParameters.ActivationType = (ActivationType) value);
+			CompositeUpdate(InterfaceParameterName.DevAddress, Resources.DevAddrDescription, value => NetworkParameters.DeviceAddress = value);
+			CompositeUpdate(InterfaceParameterName.AppSessionKey, Resources.AppSKeyDescription, value => NetworkParameters.ApplicationSessionKey = value);
+			CompositeUpdate(InterfaceParameterName.NetworkSessionKey, Resources.NwkSKeyDescription, value => NetworkParameters.NetworkSessionKey = value);
+			CompositeUpdate(InterfaceParameterName.ApplicationIdentifier, Resources.AppEUIDescription, value => NetworkParameters.ApplicationId = value);
+			CompositeUpdate(InterfaceParameterName.AppKey, Resources.AppKeyDescription, value => NetworkParameters.EncryptingKey = value);
+			CompositeUpdate(InterfaceParameterName.DeviceIdentifier, Resources.DevEUIDescription, value => NetworkParameters.DeviceId = value);
 			
 			// Any value other than 1, including 2 or 255, turns the mode off.
-			Update("reg.a", Resources.AdaptiveMode, value => NetworkParameters.AdaptiveMode = value == 1);
-			Update("Rgn", Resources.Region, value => NetworkParameters.Region = (RegionIdentifier) value);
-			Update("drt", Resources.DataRate, value => NetworkParameters.DataRate = (SpreadingFactor) value);
-			UpdateUShort("t.wr", Resources.TimeoutDescription, value => NetworkParameters.Timeout = value);
+			Update(InterfaceParameterName.AdaptiveDataRate, Resources.AdaptiveMode, value => NetworkParameters.AdaptiveMode = value == 1);
+			Update(InterfaceParameterName.Region, Resources.Region, value => NetworkParameters.Region = (RegionIdentifier) value);
+			Update(InterfaceParameterName.DataRate, Resources.DataRate, value => NetworkParameters.DataRate = (SpreadingFactor) value);
+			UpdateUShort(InterfaceParameterName.TimeOut, Resources.TimeoutDescription, value => NetworkParameters.Timeout = value);
 			// This flag is exported as a byte but parsed as ushort here; both accept 0 and 1, and
 			// only 1 turns it on.
-			UpdateUShort("Pwr", Resources.NotifyOnPowerFail, value => NetworkParameters.NotifyOnPowerFail = value == 1);
+			UpdateUShort(InterfaceParameterName.PowerFail, Resources.NotifyOnPowerFail, value => NetworkParameters.NotifyOnPowerFail = value == 1);
 			// Обновление свойств значением параметра.
 			void Update(string parameterKey, string description, Action<byte> updatePropertyValue)
 			{

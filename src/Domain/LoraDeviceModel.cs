@@ -256,46 +256,46 @@ namespace Jalmenex.InterfaceLora.Domain
             // give index 35.
             index += (16 * slotNumber);
 
-            var addressParameter = parameterFactory.Create("d.Adr", typeof(byte), index, null, false);
+            var addressParameter = parameterFactory.Create(DeviceParameterName.Address, typeof(byte), index, null, false);
             // The address is cut to a byte, so only its low 8 bits appear in the parameter.
             addressParameter.Value = ((byte)Address).ToString(CultureInfo.InvariantCulture);
             yield return addressParameter;
 
             // Index -1 and no description mark this as a module-wide value that is not tied to one
             // device. It is not cached, so UpdateByParameters never reads it back.
-            var baseAddressParameter = parameterFactory.Create("adr.b", typeof(ushort), -1, null, false);
+            var baseAddressParameter = parameterFactory.Create(DeviceParameterName.BaseRegisterAddress, typeof(ushort), -1, null, false);
             baseAddressParameter.Value = _baseRegisterAddress
                 .ToString(CultureInfo.InvariantCulture);
             yield return baseAddressParameter;
 
             var tryCountParameter = parameterFactory.Create(
-                "d.rPt",
+                DeviceParameterName.Attempts,
                 typeof(byte),
                 index,
                 Resources.TryCountDescription,
                 false);
             tryCountParameter.Value = ((byte)(Attempts)).ToString(CultureInfo.InvariantCulture);
-            _cachedParameters.Add("d.rPt", tryCountParameter);
+            _cachedParameters.Add(DeviceParameterName.Attempts, tryCountParameter);
             yield return tryCountParameter;
 
             var pollingTimeParameter = parameterFactory.Create(
-                "d.Prd",
+                DeviceParameterName.Period,
                 typeof(uint),
                 index,
                 Resources.PollingTimeDescription,
                 false);
             pollingTimeParameter.Value = PollingTime.ToString(CultureInfo.InvariantCulture);
-            _cachedParameters.Add("d.Prd", pollingTimeParameter);
+            _cachedParameters.Add(DeviceParameterName.Period, pollingTimeParameter);
             yield return pollingTimeParameter;
 
             var timeoutParameter = parameterFactory.Create(
-                "d.ti",
+                DeviceParameterName.Timeout,
                 typeof(uint),
                 index,
                 Resources.TimeoutDescription,
                 false);
             timeoutParameter.Value = Timeout.ToString(CultureInfo.InvariantCulture);
-            _cachedParameters.Add("d.ti", timeoutParameter);
+            _cachedParameters.Add(DeviceParameterName.Timeout, timeoutParameter);
             yield return timeoutParameter;
         }
 
@@ -424,15 +424,15 @@ namespace Jalmenex.InterfaceLora.Domain
         {
             var errors = new StringBuilder();
             UpdateProperty(
-                "d.rPt",
+                DeviceParameterName.Attempts,
                 Resources.TryCountDescription,
                 value => Attempts = value);
             UpdateProperty(
-                "d.Prd",
+                DeviceParameterName.Period,
                 Resources.PollingTimeDescription,
                 value => PollingTime = value);
             UpdateProperty(
-                "d.ti",
+                DeviceParameterName.Timeout,
                 Resources.TimeoutDescription,
                 value => Timeout = value);
             error = errors.ToString();
